@@ -15,7 +15,7 @@ public class ApplicationDbContextFactory : IApplicationDbContextFactory
         _databasePath = databasePath;
     }
 
-    public ValmeDorDbContext CreateDbContext(bool writable)
+    public ValmeDorDbContext CreateDbContext(bool writable = false)
     {
         var connBuilder = new SqliteConnectionStringBuilder
         {

@@ -1,5 +1,5 @@
 using System.Reflection;
-using qualelia.MS.Server.Database.Configurations;
+using qualelia.MS.Server.Database.EntityConfigurations;
 using qualelia.MS.Server.Database.Entities;
 
 using Microsoft.AspNetCore.Identity;

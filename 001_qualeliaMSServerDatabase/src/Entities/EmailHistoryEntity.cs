@@ -53,7 +53,7 @@ namespace qualelia.MS.Server.Database.Entities
         /// EF binds constructor parameters to properties by name, so agentId and ruleState are
         /// filled from their columns when rows are loaded.
         /// </summary>
-        public AgentRuleState(int agentId, AlarmState ruleState)
+        public AgentRuleState(int agentId, RuleState ruleState)
         {
             AgentId = agentId;
             RuleState = ruleState;
@@ -66,6 +66,6 @@ namespace qualelia.MS.Server.Database.Entities
         /// </summary>
         public int EmailHistoryEntityId {  get; set; }
         public int AgentId { get; set; }
-        public AlarmState RuleState { get; set; }
+        public RuleState RuleState { get; set; }
     }
 }

@@ -1,0 +1,5 @@
+namespace qualelia.Mail.Common;
+
+public enum EmailAuthMethod
+{
+}
