@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DevExpress.XtraEditors;
-using DevExpress.Data.Filtering;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Grid;
 using System.Xml.Serialization;
-using qualelia.Utilities.Networking.Discovery;
 using qualelia.Utilities.Interfaces.Discovery;
 using DevExpress.XtraGrid;
 using Microsoft.Extensions.Logging;

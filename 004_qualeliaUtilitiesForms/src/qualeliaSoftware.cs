@@ -1,0 +1,11 @@
+namespace qualelia.Utilities
+{
+    /// <summary>
+    /// The programs whose servers are kept and discovered.
+    /// </summary>
+    public enum qualeliaSoftware
+    {
+        Analyzer,
+        PulseXplorer,
+    }
+}
