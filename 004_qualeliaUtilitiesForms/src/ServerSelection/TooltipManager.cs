@@ -48,9 +48,9 @@ namespace qualelia.Utilities.Forms.ServerSelection
             toolTipData = new List<KeyValuePair<int, string>>();
 
             infoImage = qualelia.Icons.Gui.Standard.Images.Info(16);
-            errorImageSmall = qualelia.Icons.Gui.Standard.Images.Error(tooltipImageSize, QualeliaIconsScalingModes.NoScaling);
-            checkmarkImageSmall = qualelia.Icons.Gui.All.Images.CheckmarkGreen(tooltipImageSize, QualeliaIconsScalingModes.NoScaling);
-            warningImageSmall = qualelia.Icons.Gui.Standard.Images.Warning(tooltipImageSize, QualeliaIconsScalingModes.NoScaling);
+            errorImageSmall = qualelia.Icons.Gui.Standard.Images.Error(tooltipImageSize, MiraToScalingModes.NoScaling);
+            checkmarkImageSmall = qualelia.Icons.Gui.All.Images.CheckmarkGreen(tooltipImageSize, MiraToScalingModes.NoScaling);
+            warningImageSmall = qualelia.Icons.Gui.Standard.Images.Warning(tooltipImageSize, MiraToScalingModes.NoScaling);
 
             toolTip = new ToolTip();
             toolTip.AutoPopDelay = 0;
