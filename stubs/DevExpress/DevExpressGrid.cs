@@ -235,15 +235,19 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
 
+    /// <summary>
+    /// A row menu, disposed when it closes.
+    /// </summary>
     public class GridViewMenu
     {
-        private readonly ContextMenuStrip menu = new ContextMenuStrip();
+        private readonly ContextMenuStrip menu = new ContextMenuStrip { Name = nameof(GridViewMenu) };
         private readonly Control owner;
 
         internal GridViewMenu(Control owner)
         {
             this.owner = owner;
             Items = new DXMenuItemCollection(menu);
+            menu.Closed += (s, e) => menu.Dispose();
         }
 
         public DXMenuItemCollection Items { get; }
@@ -356,7 +360,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 Grid.CellValueNeeded += (s, e) => e.Value = GetValue(GetRow(e.RowIndex), Columns[e.ColumnIndex]);
                 Grid.RowPrePaint += (s, e) => ApplyRowStyle(e.RowIndex);
                 Grid.CellPainting += Grid_CellPainting;
-                Grid.CellClick += (s, e) => { if (e.RowIndex >= 0) FocusedRowHandle = e.RowIndex; };
+                Grid.CurrentCellChanged += (s, e) => { if (Grid.CurrentCell != null) FocusedRowHandle = Grid.CurrentCell.RowIndex; };
                 Grid.Click += (s, e) => Click?.Invoke(this, e);
                 Grid.DoubleClick += (s, e) => DoubleClick?.Invoke(this, e);
                 Grid.MouseMove += (s, e) => MouseMove?.Invoke(this, e);

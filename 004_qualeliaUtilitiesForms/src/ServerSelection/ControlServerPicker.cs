@@ -10,7 +10,6 @@ namespace qualelia.Utilities.Forms.ServerSelection
     using qualelia.Utilities.Forms;
     using qualelia.Utilities.Interfaces;
     using Microsoft.Extensions.Logging;
-    using DevExpress.XtraEditors;
     using qualelia.Utilities.Forms.Properties;
     using Icon = System.Drawing.Icon;
 

@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Forms;
+
+namespace qualelia.Utilities.Forms
+{
+    /// <summary>
+    /// A NumericUpDown whose Value follows the typed text at once, not only when the box loses focus.
+    /// </summary>
+    public class ImmediateNumericUpDown : NumericUpDown
+    {
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            // Text out of range or not a number waits for the usual validation.
+            if (decimal.TryParse(Text, out var value) && value >= Minimum && value <= Maximum && value != Value)
+                Value = value;
+        }
+    }
+}
