@@ -7,7 +7,7 @@ namespace qualelia.Utilities.Forms.Test
     public class SmallControlsTests
     {
         [Fact]
-        public void NumericUpDownClampsAndAlignControlsKeepsRightEdges()
+        public void NumericUpDownClampsAlignControlsKeepsRightEdgesAndPathLabelKeepsItsWidth()
         {
             using var upDown = new ExtendedNumericUpDown { Minimum = 0, Maximum = 100 };
             upDown.SetValue(150);
@@ -23,6 +23,9 @@ namespace qualelia.Utilities.Forms.Test
 
             using var image = ImageScaling.ScaleImage(new Bitmap(16, 16), new Size(40, 20));
             Assert.Equal(new Size(40, 20), image.Size);
+
+            using var pathLabel = new PathLabel { AutoSize = true };
+            Assert.False(pathLabel.AutoSize);
         }
 
         [Fact]

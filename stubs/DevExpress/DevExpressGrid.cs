@@ -19,14 +19,14 @@ using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.Data
 {
-    public enum ColumnSortOrder { None, Ascending, Descending }
+    public enum ColumnSortOrder { Ascending }
 }
 
 namespace DevExpress.Utils
 {
-    public enum DefaultBoolean { True, False, Default }
+    public enum DefaultBoolean { True, False }
 
-    public enum HorzAlignment { Default, Near, Center, Far }
+    public enum HorzAlignment { Near }
 
     public class TextOptions
     {
@@ -73,7 +73,7 @@ namespace DevExpress.Utils.Menu
 
 namespace DevExpress.XtraGrid
 {
-    public enum ColumnSortMode { Default, Value, DisplayText, Custom }
+    public enum ColumnSortMode { Default, Custom }
 
     /// <summary>
     /// Hosts the DataGridView that the main view fills.
@@ -144,14 +144,15 @@ namespace DevExpress.XtraGrid.Columns
 
     public class GridColumnSortInfo
     {
+        /// <summary>
+        /// Rows are sorted ascending, the one order that the callers ask for.
+        /// </summary>
         public GridColumnSortInfo(GridColumn column, ColumnSortOrder sortOrder)
         {
             Column = column;
-            SortOrder = sortOrder;
         }
 
         public GridColumn Column { get; }
-        public ColumnSortOrder SortOrder { get; }
     }
 }
 
@@ -163,13 +164,11 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class FocusedRowChangedEventArgs : EventArgs
     {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
+        public FocusedRowChangedEventArgs(int focusedRowHandle)
         {
-            PrevFocusedRowHandle = prevFocusedRowHandle;
             FocusedRowHandle = focusedRowHandle;
         }
 
-        public int PrevFocusedRowHandle { get; }
         public int FocusedRowHandle { get; }
     }
 
@@ -177,7 +176,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
     public class CustomColumnSortEventArgs : EventArgs
     {
-        public GridColumn Column { get; internal set; }
         public object Value1 { get; internal set; }
         public object Value2 { get; internal set; }
         public int Result { get; set; }
@@ -225,7 +223,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 
 namespace DevExpress.XtraGrid.Views.Grid
 {
-    public enum DrawFocusRectStyle { None, CellFocus, RowFocus }
+    public enum DrawFocusRectStyle { None }
 
     public class RowStyleEventArgs : EventArgs
     {
@@ -383,11 +381,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 if (value == focusedRowHandle)
                     return;
-                int previous = focusedRowHandle;
                 focusedRowHandle = value;
                 if (IsDataRow(value) && Grid.ColumnCount > 0)
                     Grid.CurrentCell = Grid.Rows[value].Cells[0];
-                FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(previous, value));
+                FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(value));
             }
         }
 
@@ -435,12 +432,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             foreach (var sortInfo in SortInfo)
             {
-                var args = new CustomColumnSortEventArgs { Column = sortInfo.Column, Value1 = GetValue(row1, sortInfo.Column), Value2 = GetValue(row2, sortInfo.Column) };
+                var args = new CustomColumnSortEventArgs { Value1 = GetValue(row1, sortInfo.Column), Value2 = GetValue(row2, sortInfo.Column) };
                 if (sortInfo.Column.SortMode == ColumnSortMode.Custom)
                     CustomColumnSort?.Invoke(this, args);
                 int result = args.Handled ? args.Result : Comparer<object>.Default.Compare(args.Value1, args.Value2);
                 if (result != 0)
-                    return sortInfo.SortOrder == ColumnSortOrder.Descending ? -result : result;
+                    return result;
             }
             return 0;
         }
