@@ -1,6 +1,6 @@
 // Does the host program's part for the database library: registers the services, creates the
 // schema, then creates, finds and signs in a user and stores an event rule.
-// Usage: dotnet run --project examples/DatabaseExample -- <database file>
+// Usage: dotnet run --project examples/DatabaseExample -- <new database file>
 using System.Security.Claims;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
@@ -12,7 +12,7 @@ using qualelia.MS.Utilities.Internal.Monitoring.Events;
 
 if (args.Length != 1)
 {
-    Console.Error.WriteLine("usage: DatabaseExample <database file>");
+    Console.Error.WriteLine("usage: DatabaseExample <new database file>");
     return 1;
 }
 
@@ -33,7 +33,12 @@ var roleManagerFactory = provider.GetRequiredService<RoleManagerFactory>();
 
 using (var db = dbFactory.CreateDbContext(true))
 {
-    Console.WriteLine($"schema created: {db.Database.EnsureCreated()}");
+    if (!db.Database.EnsureCreated())
+    {
+        Console.Error.WriteLine($"{args[0]}: the schema already exists; the database file must be new");
+        return 1;
+    }
+    Console.WriteLine("schema created");
 
     var roleManager = roleManagerFactory.CreateRoleManager(db);
     var role = new Role { Name = "Operators", Sid = "S-1-5-21-100" };

@@ -21,6 +21,7 @@ namespace ServerPickerExample
 
         private readonly ExampleProfiler profiler = new();
         private readonly ConsoleLogger logger = new();
+        private Form pickerDialog;
         private readonly Label status = new() { Dock = DockStyle.Bottom, Height = 24, Text = "Not connected", BorderStyle = BorderStyle.Fixed3D };
 
         public MainForm()
@@ -38,6 +39,7 @@ namespace ServerPickerExample
         {
             using var dialog = new Form { Text = "Connect to a server", Size = new Size(600, 500), StartPosition = FormStartPosition.CenterParent };
             var picker = new ControlServerPicker { Dock = DockStyle.Fill };
+            pickerDialog = dialog;
             dialog.Controls.Add(picker);
             picker.InitSettings(logger, profiler, Software, DiscoveryMode.Broadcast, ClientVersion, DefaultPort, PickerSubject.ServerWithStore);
             picker.InitConnectionSettings(OnConnect, ConnectCaption.Connect, false, true);
@@ -52,6 +54,8 @@ namespace ServerPickerExample
                 // What a client does once it is connected: the server joins the recent list.
                 ServerRegistryList.UpdateRegistry(profiler, Software, server, new SystemMetaData(), port, true);
                 status.Text = $"Connected to {server} ({ipAddress}) port {port}, store '{store}'";
+                // A double-click connects without the Connect button: close the dialog as that button does.
+                pickerDialog.DialogResult = DialogResult.OK;
             }
             else if (task == ConnectTask.Disconnect)
             {
