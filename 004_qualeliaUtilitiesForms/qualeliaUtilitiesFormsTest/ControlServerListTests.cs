@@ -98,15 +98,34 @@ namespace qualelia.Utilities.Forms.Test
         }
 
         [Fact]
-        public void ASecondAnswerFromTheSameHostReplacesItsRow()
+        public void ASecondAnswerFromTheSameHostAndPortReplacesItsRowAndAnotherPortAddsOne()
         {
             list.Init(null, profiler, qualeliaSoftware.Analyzer, DiscoveryMode.Broadcast, 100);
 
             list.QualeliaDiscoveryResponse(new TestResponse("srv1", "1.0.0"));
-            list.QualeliaDiscoveryResponse(new TestResponse("srv1", "2.0.0", 4001));
+            list.QualeliaDiscoveryResponse(new TestResponse("srv1", "2.0.0"));
+            list.QualeliaDiscoveryResponse(new TestResponse("srv1", "3.0.0", 4001));
 
-            var row = Assert.Single(Grid.Rows.Cast<DataGridViewRow>());
-            Assert.Equal(("2.0.0", 4001), (row.Cells["colVersion"].Value, row.Cells["colPort"].Value));
+            Assert.Equal(new[] { ("2.0.0", 4000), ("3.0.0", 4001) },
+                Grid.Rows.Cast<DataGridViewRow>().Select(r => ((string)r.Cells["colVersion"].Value, (int)r.Cells["colPort"].Value)).OrderBy(x => x.Item2));
+        }
+
+        [Fact]
+        public void TheRowMenuAddsTheRightClickedServerToTheFavourites()
+        {
+            var asked = new List<string>();
+            var added = new List<string>();
+            list.Init(null, profiler, qualeliaSoftware.Analyzer, DiscoveryMode.Broadcast, 100);
+            list.InitFavorites((server, port) => { asked.Add(server + ":" + port); return true; }, (server, port) => added.Add(server + ":" + port));
+            form.Show();
+            list.QualeliaDiscoveryResponse(new TestResponse("srv1", "1.0.0"));
+            list.QualeliaDiscoveryResponse(new TestResponse("srv2", "1.0.0", 4002));
+            list.UpdateSelectedServer("srv1", 4000);
+
+            ControlServerPickerTests.ChooseFromRowMenu(Grid, 1, "Add server to favorites");
+
+            Assert.Equal(new[] { "srv2:4002" }, asked);
+            Assert.Equal(new[] { "srv2:4002" }, added);
         }
 
         public static IEnumerable<object[]> ColourCases()

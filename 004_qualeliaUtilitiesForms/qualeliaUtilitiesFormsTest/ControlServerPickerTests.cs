@@ -58,7 +58,7 @@ namespace qualelia.Utilities.Forms.Test
         /// <summary>
         /// A right-click on the row, then a click on the menu item with this text.
         /// </summary>
-        private static void ChooseFromRowMenu(DataGridView grid, int row, string item)
+        internal static void ChooseFromRowMenu(DataGridView grid, int row, string item)
         {
             var cell = grid.GetCellDisplayRectangle(0, row, false);
             typeof(DataGridView).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)

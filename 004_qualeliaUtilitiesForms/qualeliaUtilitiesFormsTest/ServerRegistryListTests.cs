@@ -76,6 +76,19 @@ namespace qualelia.Utilities.Forms.Test
             Assert.Equal(first.Select(x => (x.Server, x.Port, x.Favorite, x.LastUTCTime)), second.Select(x => (x.Server, x.Port, x.Favorite, x.LastUTCTime)));
         }
 
+        [Fact]
+        public void OldFavouritesWithoutHistoryAreMovedToo()
+        {
+            profiler.WriteProfileString("Client", "Analyzer_MRUList_Favorites_Servers_Server", "srvB:srvC");
+            profiler.WriteProfileString("Client", "Analyzer_MRUList_Favorites_Servers_Port", "4002:4003");
+
+            var loaded = ServerRegistryList.Load(profiler, Software, 4000).OrderBy(x => x.Server).ToList();
+
+            Assert.Equal(new[] { ("srvB", 4002, true), ("srvC", 4003, true) }, loaded.Select(x => (x.Server, x.Port, x.Favorite)));
+            Assert.Equal(new[] { "srvB", "srvC" }, profiler.GetKeyNames(@"Client\Servers\Analyzer").OrderBy(x => x));
+            Assert.Empty(profiler.GetValueNames("Client"));
+        }
+
         [Theory]
         [InlineData("638000000000000000", 638000000000000000L)]
         [InlineData("-5", -1L)]

@@ -138,7 +138,7 @@ public partial class AboutForm : Form
     {
         // Opens with the file's associated application. A missing file throws here, and the click
         // handler swallows it.
-        Process.Start(new ProcessStartInfo { FileName = fileToOpen, UseShellExecute = true });
+        Process.Start(new ProcessStartInfo { FileName = fileToOpen, UseShellExecute = true })?.Dispose();
     }
 
     private void SetLabel(Label label, Func<string?> getValue)

@@ -55,10 +55,12 @@ namespace DevExpress.Utils.Menu
 
         public DXMenuItem(string caption, EventHandler click, Image image)
         {
-            Item = new ToolStripMenuItem(caption, image, click);
+            Item = new ToolStripMenuItem(caption, image, (sender, e) => click?.Invoke(this, e));
         }
 
         public bool Enabled { get => Item.Enabled; set => Item.Enabled = value; }
+
+        public object Tag { get; set; }
     }
 
     public class DXMenuItemCollection
@@ -472,8 +474,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (e.Button != MouseButtons.Right)
                 return;
             var hitInfo = CalcHitInfo(e.Location);
-            if (hitInfo.InRow)
-                FocusedRowHandle = hitInfo.RowHandle;
             PopupMenuShowing?.Invoke(this, new PopupMenuShowingEventArgs { HitInfo = hitInfo, Menu = new GridViewMenu(Grid), Point = e.Location });
         }
     }

@@ -247,7 +247,10 @@ namespace qualelia.Utilities.Forms.ServerSelection
                 progressBar.Visible = true;
 				progressTimer.Start();
 			}
-			catch { } //don't allow exception to fall up, since caller function is not prepared.
+			catch (Exception e) //don't allow exception to fall up, since caller function is not prepared.
+			{
+				logger?.LogError("ControlServerList: Exception during starting the discovery: " + e.Message);
+			}
 		}
 
         private void ProgressTimer_Tick(object sender, EventArgs e)
@@ -312,9 +315,9 @@ namespace qualelia.Utilities.Forms.ServerSelection
                 stores
                 );
 
-                // Matching is by host name only and case-sensitive, unlike IsDesired, so the same
-                // host answering on another port replaces the earlier row instead of adding one.
-                int index = items.FindIndex(delegate (ServerItemDiscovery x) { return x.Server == server; });
+                // Matching is by host name and port, so the same host answering on another port
+                // adds a row for that instance.
+                int index = items.FindIndex(delegate (ServerItemDiscovery x) { return x.Server == server && x.Port == port; });
 				if (index >= 0)
                 {
                     logger?.LogDebug("ControlServerList: The received server already exists in the list, we replace it");
@@ -451,6 +454,7 @@ namespace qualelia.Utilities.Forms.ServerSelection
 				{
 					DevExpress.Utils.Menu.DXMenuItem mi = new DevExpress.Utils.Menu.DXMenuItem(Properties.Resources.AddServerToFavorites, new EventHandler(AddToFavorites), qualelia.Icons.Gui.All.Images.StarOrange(16));
 
+					mi.Tag = item;
 					mi.Enabled = canAddToFavorites(item.Server, item.Port);
 					e.Menu.Items.Add(mi);
 					e.Menu.Show(e.Point);
@@ -460,8 +464,8 @@ namespace qualelia.Utilities.Forms.ServerSelection
 
 		private void AddToFavorites(object sender, EventArgs e)
 		{
-			// Uses the focused row, not the row that was right-clicked.
-			ServerItemDiscovery item = gridView.GetRow(gridView.FocusedRowHandle) as ServerItemDiscovery;
+			// Uses the row that was right-clicked, which the menu item carries.
+			ServerItemDiscovery item = (sender as DevExpress.Utils.Menu.DXMenuItem)?.Tag as ServerItemDiscovery;
             if (item == null)
                 return;
 

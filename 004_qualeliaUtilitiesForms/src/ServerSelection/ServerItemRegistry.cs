@@ -90,10 +90,10 @@ namespace qualelia.Utilities.Forms.ServerSelection
             }
 
             //old registry settings stored things slightly differently, need to load and resave
-            if (LoadFromRegistryOld(profiler, items, software, OldServerListType.History, defaultPort))
+            bool bOldHistory = LoadFromRegistryOld(profiler, items, software, OldServerListType.History, defaultPort);
+            //not all server locations have favorite entries, and favorites may be kept without history
+            if (LoadFromRegistryOld(profiler, items, software, OldServerListType.Favorite, defaultPort) || bOldHistory)
             {
-                //not all server locations have favorite entries
-                LoadFromRegistryOld(profiler, items, software, OldServerListType.Favorite, defaultPort);
                 //we need to change structure
                 SaveToRegistryAndRemoveOthers(profiler, items, software);
                 //delete old stuff
@@ -273,7 +273,7 @@ namespace qualelia.Utilities.Forms.ServerSelection
                 {
                     // When there is no stored time, -i is used so that earlier list positions sort
                     // as newer. Example: i=0 gives 0 and i=3 gives -3.
-                    var lastTime = i < lastTimes.Length ? lastTimes[i] : (-i).ToString();
+                    var lastTime = i < lastTimes.Length && !string.IsNullOrEmpty(lastTimes[i]) ? lastTimes[i] : (-i).ToString();
                     item = new ServerItemRegistry(address, port, string.Empty, string.Empty, string.Empty, lastTime, isFavorite);
                     items.Add(item);
                 }
@@ -285,11 +285,13 @@ namespace qualelia.Utilities.Forms.ServerSelection
         {
             // Servers, ports and times use ':' while the free-text properties use a tab.
             var addresses = profiler.ReadProfileString(clientSection, GetOldRegistryName(software, type, prop), string.Empty).Split(GetOldSeparator(prop));
-            //make sure we don't have empty items (can happen if last of six items has no port specified by example)
+            //make sure we don't have empty items at the end (can happen if last of six items has no port specified by example);
+            //empty items before it stay, so each position still belongs to the same server
             if (addresses.Any(x => string.IsNullOrEmpty(x)))
             {
                 var list = addresses.ToList();
-                list.RemoveAll(x => string.IsNullOrEmpty(x));
+                while (list.Count > 0 && string.IsNullOrEmpty(list[list.Count - 1]))
+                    list.RemoveAt(list.Count - 1);
                 addresses = list.ToArray();
             }
             return addresses;

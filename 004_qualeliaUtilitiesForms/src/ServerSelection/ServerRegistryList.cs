@@ -62,13 +62,13 @@ namespace qualelia.Utilities.Forms.ServerSelection
 
         public static void Save(IProfiler profiler, qualeliaSoftware software, List<ServerItemRegistry> items)
         {
+            // The trim works on the caller's list before the copy is taken, so the saved copy is
+            // trimmed too.
+            CheckMaxHistoryItems(items);
             var copyWithoutFavorites = new List<ServerItemRegistry>(items);
             copyWithoutFavorites.RemoveAll(x => string.IsNullOrEmpty(x.Server));
             // Only entries with a server name are saved; the sort puts the newest first.
             copyWithoutFavorites.Sort((x,y) => y.LastUTCTime.CompareTo(x.LastUTCTime)); //newest items go first
-            // The trim works on the caller's list, so the saved copy is the one taken before
-            // trimming.
-            CheckMaxHistoryItems(items);
 
             ServerItemRegistry.SaveToRegistryAndRemoveOthers(profiler, copyWithoutFavorites, software);
         }

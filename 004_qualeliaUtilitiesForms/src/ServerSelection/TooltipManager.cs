@@ -148,7 +148,7 @@ namespace qualelia.Utilities.Forms.ServerSelection
                     int iconSize = Math.Min(e.Bounds.Height, infoImage.Height);
                     int width = iconSize, height = iconSize;
                     int x = e.Bounds.Right - width;
-                    int y = e.Bounds.Top + (e.Bounds.Height - infoImage.Height) / 2;
+                    int y = e.Bounds.Top + (e.Bounds.Height - height) / 2;
                     var rect = new Rectangle(x, y, width, height);
                     e.Graphics.DrawImage(infoImage, rect);
                     return;
@@ -224,7 +224,7 @@ namespace qualelia.Utilities.Forms.ServerSelection
             int x = e.Bounds.X + 2;
             // Each data line gets an equal share of the tooltip's height; this relies on every
             // entry being one line tall.
-            float height = e.Bounds.Height / toolTipData.Count;
+            float height = (float)e.Bounds.Height / toolTipData.Count;
             using (var brush = new SolidBrush(SystemColors.InfoText))
                 for (int i = 0; i < toolTipData.Count; i++)
                 {

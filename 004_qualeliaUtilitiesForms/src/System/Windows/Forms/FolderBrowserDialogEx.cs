@@ -59,8 +59,8 @@ namespace System.Windows.Forms
                 Multiselect = false
             };
             // One-shot timer, started just before the modal dialog opens. Its Tick runs on the
-            // dialog's message loop about a second later and sends Shift+Ctrl+E to whichever
-            // window has focus then.
+            // dialog's message loop about a second later, if the dialog is still open, and sends
+            // Shift+Ctrl+E to whichever window has focus then.
             _timer = new Timer{Interval = 1000};
             _timer.Tick += TimerEventProcessor;
         }
@@ -118,8 +118,15 @@ namespace System.Windows.Forms
             _timer.Start();
 
             // A null owner becomes a zero handle, which ShowDialogImpl replaces with the active
-            // window.
-            return ShowDialogImpl(owner is not null ? owner.Handle : IntPtr.Zero) ? DialogResult.OK : DialogResult.Cancel;
+            // window. The timer stops when the dialog returns, so it never fires after it.
+            try
+            {
+                return ShowDialogImpl(owner is not null ? owner.Handle : IntPtr.Zero) ? DialogResult.OK : DialogResult.Cancel;
+            }
+            finally
+            {
+                _timer.Stop();
+            }
         }
 
         private void TimerEventProcessor(object? myObject, EventArgs? myEventArgs)
