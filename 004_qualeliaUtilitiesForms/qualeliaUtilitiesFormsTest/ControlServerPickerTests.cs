@@ -176,17 +176,18 @@ namespace qualelia.Utilities.Forms.Test
         [Fact]
         public void SelectingASearchResultFillsHostAndPortAndDiscoveryUpdatesAFavourite()
         {
-            ControlServerListTests.StartResponder("srv9;4009;5.1.0;Line 9;Hall A;Oven;0;9000");
-            ServerRegistryList.Save(profiler, qualeliaSoftware.Analyzer, new List<ServerItemRegistry> { new("srv9", "4000", "", "", "", "1", true) });
+            ControlServerListTests.StartResponder("srv9;4009;5.1.0;Line 9;Hall A;Oven;0;9000", "srv90;4090;5.1.0;Line 90;;;0;9000", "srv90;4091;5.1.0;Line 91;;;0;9000");
+            ServerRegistryList.Save(profiler, qualeliaSoftware.Analyzer, new List<ServerItemRegistry> { new("srv9", "4000", "", "", "", "1", true), new("srv90", "4090", "", "", "", "1", true) });
             Open();
             var grid = Grid<ControlServerList>();
-            ControlServerListTests.WaitUntil(() => grid.RowCount == 1);
+            ControlServerListTests.WaitUntil(() => grid.RowCount == 3);
 
             ClickRow(grid, 0);
 
             Assert.Equal(("srv9", 4009, "127.0.0.1"), (picker.SelectedServer, picker.SelectedPort, picker.SelectedIPAddress));
             Assert.Equal(("Line 9", "Hall A", "4009"), (profiler.ReadProfileString(Servers + "srv9", "Alias", null),
                 profiler.ReadProfileString(Servers + "srv9", "Location", null), profiler.ReadProfileString(Servers + "srv9", "Port", null)));
+            Assert.Equal(("Line 90", "4090"), (profiler.ReadProfileString(Servers + "srv90", "Alias", null), profiler.ReadProfileString(Servers + "srv90", "Port", null)));
         }
 
         [Fact]

@@ -112,14 +112,19 @@ namespace qualelia.Utilities.Forms.ServerSelection
         }
 
         /// <summary>
-        /// Copies what discovery found about a stored server into it, and saves what changed.
+        /// Copies what discovery found about a stored server into it, and saves what changed. Where
+        /// the host runs several instances, the one on the stored port is taken.
         /// </summary>
         public void UpdateItemsAfterDiscovery(List<ServerItemDiscovery> serverItems)
         {
             bool changed = false;
-            foreach (var discovered in serverItems)
-                foreach (var item in items.Where(x => SameServer(x.Server, discovered.Server)))
+            foreach (var item in items)
+            {
+                var instances = serverItems.FindAll(x => SameServer(x.Server, item.Server));
+                var discovered = instances.Find(x => x.Port == item.Port) ?? instances.FirstOrDefault();
+                if (discovered != null)
                     changed |= discovered.CopyToRegistryItem(item);
+            }
             if (changed)
             {
                 ServerRegistryList.Save(profiler, software, items);
