@@ -385,8 +385,6 @@ namespace qualelia.Utilities.Forms.ServerSelection
             ServerItemDiscovery item = gridView.GetRow(e.RowHandle) as ServerItemDiscovery;
             if (item != null)
             {
-				Color col = e.Appearance.ForeColor;  // if all conditions are OK, color = default (black in most skins), inherited from the gridView
-
                 int minClientVersion = item.MinClientVersion;
                 int maxClientVersion = item.MaxClientVersion;
 

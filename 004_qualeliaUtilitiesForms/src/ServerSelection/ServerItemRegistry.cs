@@ -284,17 +284,17 @@ namespace qualelia.Utilities.Forms.ServerSelection
         private static string[] LoadFromRegistryOld(IProfiler profiler, qualeliaSoftware software, OldServerListType type, Property prop)
         {
             // Servers, ports and times use ':' while the free-text properties use a tab.
-            var addresses = profiler.ReadProfileString(clientSection, GetOldRegistryName(software, type, prop), string.Empty).Split(GetOldSeparator(prop));
+            var values = profiler.ReadProfileString(clientSection, GetOldRegistryName(software, type, prop), string.Empty).Split(GetOldSeparator(prop));
             //make sure we don't have empty items at the end (can happen if last of six items has no port specified by example);
             //empty items before it stay, so each position still belongs to the same server
-            if (addresses.Any(x => string.IsNullOrEmpty(x)))
+            if (values.Any(x => string.IsNullOrEmpty(x)))
             {
-                var list = addresses.ToList();
+                var list = values.ToList();
                 while (list.Count > 0 && string.IsNullOrEmpty(list[list.Count - 1]))
                     list.RemoveAt(list.Count - 1);
-                addresses = list.ToArray();
+                values = list.ToArray();
             }
-            return addresses;
+            return values;
         }
 
         private static char GetOldSeparator(Property prop)

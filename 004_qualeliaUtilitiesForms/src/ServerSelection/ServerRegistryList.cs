@@ -65,12 +65,12 @@ namespace qualelia.Utilities.Forms.ServerSelection
             // The trim works on the caller's list before the copy is taken, so the saved copy is
             // trimmed too.
             CheckMaxHistoryItems(items);
-            var copyWithoutFavorites = new List<ServerItemRegistry>(items);
-            copyWithoutFavorites.RemoveAll(x => string.IsNullOrEmpty(x.Server));
+            var itemsToSave = new List<ServerItemRegistry>(items);
+            itemsToSave.RemoveAll(x => string.IsNullOrEmpty(x.Server));
             // Only entries with a server name are saved; the sort puts the newest first.
-            copyWithoutFavorites.Sort((x,y) => y.LastUTCTime.CompareTo(x.LastUTCTime)); //newest items go first
+            itemsToSave.Sort((x,y) => y.LastUTCTime.CompareTo(x.LastUTCTime)); //newest items go first
 
-            ServerItemRegistry.SaveToRegistryAndRemoveOthers(profiler, copyWithoutFavorites, software);
+            ServerItemRegistry.SaveToRegistryAndRemoveOthers(profiler, itemsToSave, software);
         }
 
         public static void UpdateRegistry(IProfiler profiler, qualeliaSoftware software, string address, SystemMetaData SystemMetaData, int port, bool bUpdateLastConnectionTime)

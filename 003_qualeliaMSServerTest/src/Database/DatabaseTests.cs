@@ -11,10 +11,10 @@ using Xunit;
 namespace qualelia.MS.Server.Test.Database;
 
 /// <summary>
-/// The database jobs as the server runs them: records, users and roles, sign-in and event rules,
+/// The database as the server uses it: records, users and roles, sign-in and event rules,
 /// then the rules they rest on.
 /// </summary>
-public class DatabaseJobsTests : IDisposable
+public class DatabaseTests : IDisposable
 {
     private readonly DatabaseTestHost _host = new();
 

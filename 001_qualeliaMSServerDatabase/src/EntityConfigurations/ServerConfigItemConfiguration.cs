@@ -5,7 +5,7 @@ using Microsoft.EntityFrameworkCore.Metadata.Builders;
 
 namespace qualelia.MS.Server.Database.EntityConfigurations;
 
-internal class ServerConfigItemConfigurationConfiguration
+internal class ServerConfigItemConfiguration
 	: IEntityTypeConfiguration<ServerConfigItem>
 {
 	public void Configure(EntityTypeBuilder<ServerConfigItem> builder)
