@@ -85,6 +85,20 @@ namespace qualelia.Utilities.Forms.Test
         }
 
         [Fact]
+        public void APortTypedKeyByKeyAfterTheShownZeroEndsAsTyped()
+        {
+            Open();
+            var box = Find<NumericUpDown>("nudPort").Controls.OfType<TextBox>().Single();
+            Assert.Equal("0", box.Text);
+            box.SelectionStart = box.TextLength;
+
+            foreach (var key in "4103")
+                box.SelectedText = key.ToString();
+
+            Assert.Equal((4103, "4103"), (picker.SelectedPort, box.Text));
+        }
+
+        [Fact]
         public void InvalidHostShowsTheErrorAndKeepsTheLastValidServer()
         {
             Open();

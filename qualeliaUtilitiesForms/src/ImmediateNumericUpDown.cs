@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace qualelia.Utilities.Forms
@@ -13,7 +14,13 @@ namespace qualelia.Utilities.Forms
             base.OnTextChanged(e);
             // Text out of range or not a number waits for the usual validation.
             if (decimal.TryParse(Text, out var value) && value >= Minimum && value <= Maximum && value != Value)
+            {
+                // Value writes the number's own text ("04" becomes "4"); the caret keeps its place from the end.
+                var box = Controls.OfType<TextBox>().Single();
+                var fromEnd = box.TextLength - box.SelectionStart;
                 Value = value;
+                box.SelectionStart = Math.Max(0, box.TextLength - fromEnd);
+            }
         }
     }
 }
