@@ -99,6 +99,19 @@ namespace qualelia.Utilities.Forms.Test
         }
 
         [Fact]
+        public void APortTypedKeyByKeyPastTheMaximumEndsAtTheMaximum()
+        {
+            Open();
+            var box = Find<NumericUpDown>("nudPort").Controls.OfType<TextBox>().Single();
+            box.SelectAll();
+
+            foreach (var key in "70000")
+                box.SelectedText = key.ToString();
+
+            Assert.Equal((65535, "65535"), (picker.SelectedPort, box.Text));
+        }
+
+        [Fact]
         public void InvalidHostShowsTheErrorAndKeepsTheLastValidServer()
         {
             Open();

@@ -21,6 +21,9 @@ namespace qualelia.Utilities.Forms
                 Value = value;
                 box.SelectionStart = Math.Max(0, box.TextLength - fromEnd);
             }
+            // Reading or setting Value may write text that is already shown, which raises no change event;
+            // the next key is still the user's edit, so that text past Maximum is validated as the plain box does it.
+            ChangingText = false;
         }
     }
 }
